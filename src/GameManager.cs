@@ -348,9 +348,9 @@ public class GameManager : Singleton<GameManager>
 							if (fallingDelayTime >= tickDelayTime)
 							{
 								fallingDelayTime = 0;
-								UpdateShapePosition();
-
 								main.Tick();
+
+								UpdateShapePosition();
 							}
 							break;
 					case TetrisMain.State.TouchGround:

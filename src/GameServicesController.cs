@@ -97,6 +97,7 @@ public class GameServicesController : MonoBehaviour {
 	}
 
 	public void SubmitScoreToLeaderboard(string _leaderBoardId, int _hiScore) {
+		UM_GameServiceManager.ActionScoreSubmitted -= HandleActionScoreSubmitted;
 		UM_GameServiceManager.ActionScoreSubmitted += HandleActionScoreSubmitted;
 		UM_GameServiceManager.Instance.SubmitScore(_leaderBoardId, (long) _hiScore);
 	}
@@ -126,6 +127,7 @@ public class GameServicesController : MonoBehaviour {
 	}
 
 	public void SubmitScoreToLeaderboard(int _hiScore) {
+		UM_GameServiceManager.ActionScoreSubmitted -= HandleActionScoreSubmitted;
 		UM_GameServiceManager.ActionScoreSubmitted += HandleActionScoreSubmitted;
 		UM_GameServiceManager.Instance.SubmitScore(leaderBoardId, (long) _hiScore);
 	}
