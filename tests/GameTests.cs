@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Tetris;
 using UnityEngine;
 using Xunit;
@@ -109,6 +110,39 @@ public class GameTests
 		Scene.Do("wait 2");
 		Assert.Contains(Scene.Board()[19], char.IsDigit);
 		Assert.Equal("1", GameManager.Instance.textScore.text);
+	}
+
+	[Fact]
+	public void TenRowsClearedAtOnceRaiseTheLevel()
+	{
+		Scene.Do("click UIManager.Play");
+		var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+		var main = typeof(GameManager).GetField("main", flags).GetValue(GameManager.Instance);
+		var board = (int[,])typeof(TetrisMain).GetField("board", flags).GetValue(main);
+		for (int r = 10; r < 20; r++)
+		{
+			for (int c = 0; c < 10; c++)
+			{
+				board[r, c] = 0;
+			}
+		}
+		Scene.Do("hold Down 0.5");
+		Scene.Do("wait 2");
+		Assert.Equal("2", GameManager.Instance.textLevel.text);
+		Assert.Equal("101", GameManager.Instance.textScore.text);
+	}
+
+	[Fact]
+	public void HomeEndsTheGameAndTheNextStartsOnAnEmptyBoard()
+	{
+		Scene.Do("click UIManager.Play");
+		Scene.Do("hold Down 0.5");
+		Scene.Do("wait 2");
+		Scene.Do("click UIManager.Home");
+		Assert.Contains("panels: Home[ ]", Scene.Screen());
+		Assert.Null(Scene.Board());
+		Scene.Do("click UIManager.Play");
+		Assert.DoesNotContain(Scene.Board()[19], char.IsDigit);
 	}
 
 	[Fact]
