@@ -54,7 +54,7 @@ public static class Scene
 		Inspect(sound, "clips", clips);
 
 		var ui = new GameObject("UIManager").AddComponent<UIManager>();
-		panels = new[] { ui.panelHome = Panel("Home"), ui.panelPause = Panel("Pause"), ui.panelGameOver = Panel("GameOver"), ui.panelSetting = Panel("Setting") };
+		panels = new[] { ui.panelHome = new GameObject("Home"), ui.panelPause = new GameObject("Pause"), ui.panelGameOver = new GameObject("GameOver"), ui.panelSetting = new GameObject("Setting") };
 		ui.panelSetting.SetActive(false);
 		ui.textGameOverScore = Text("Score", ui.panelGameOver, "");
 		ui.textGameOverBest = Text("Best", ui.panelGameOver, "");
@@ -62,8 +62,9 @@ public static class Scene
 		var items = new SettingManager.InspectorItems();
 		foreach (var field in typeof(SettingManager.InspectorItems).GetFields().Where(f => f.FieldType == typeof(GameObject)))
 		{
-			field.SetValue(items, Panel(field.Name.Replace("Obj", "")));
-			((GameObject)field.GetValue(items)).transform.SetParent(ui.panelSetting.transform);
+			var item = new GameObject(field.Name.Replace("Obj", ""));
+			item.transform.SetParent(ui.panelSetting.transform);
+			field.SetValue(items, item);
 		}
 		items.LevelStartDropDown = new GameObject("LevelStart").AddComponent<Dropdown>();
 		Inspect(new GameObject("SettingManager").AddComponent<SettingManager>(), "items", items);
@@ -201,11 +202,6 @@ public static class Scene
 			prefab.AddComponent<SpriteRenderer>();
 		}
 		return prefab;
-	}
-
-	static GameObject Panel(string name)
-	{
-		return new GameObject(name);
 	}
 
 	static Text Text(string name, GameObject panel, string text)
