@@ -103,6 +103,7 @@ public class GameManager : Singleton<GameManager>
 		// Only one IEGameTick may run at a time, so a restart stops the previous loop before
 		// building a new TetrisMain.
 		StopAllCoroutines();
+		DestroyEntity();
 		main = new TetrisMain(rows, cols);
 		var setting = Singleton<ServicesManager>.Instance.GetSetting();
         gameLevel = setting.levelStart;
@@ -384,7 +385,6 @@ public class GameManager : Singleton<GameManager>
 
 							if (rowsClear.Count > 0)
 							{
-								Singleton<SoundManager>.Instance.PlayClearRow();
 								Singleton<SoundManager>.Instance.PlayClearRow();
 								yield return fixedWaiter;
 							}

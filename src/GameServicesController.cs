@@ -52,7 +52,9 @@ public class GameServicesController : MonoBehaviour {
 	{
 		UM_GameServiceManager.Instance.Connect();
 		
+		UM_GameServiceManager.OnPlayerConnected -= OnPlayerConnected;
 		UM_GameServiceManager.OnPlayerConnected += OnPlayerConnected;
+		UM_GameServiceManager.OnPlayerDisconnected -= OnPlayerDisconnected;
 		UM_GameServiceManager.OnPlayerDisconnected += OnPlayerDisconnected;
 
 		// If already connected, the handler is called directly here, because the connect event
@@ -73,6 +75,7 @@ public class GameServicesController : MonoBehaviour {
 
 	void ConnectThenShowLeaderboardUI() {
 		UM_GameServiceManager.Instance.Connect();
+		UM_GameServiceManager.OnPlayerConnected -= CallbackShowLeaderboardUI;
 		UM_GameServiceManager.OnPlayerConnected += CallbackShowLeaderboardUI;
 	}
 

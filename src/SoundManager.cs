@@ -8,7 +8,7 @@ public class SoundManager : Singleton<SoundManager>
     [System.Serializable]
     public class AudioClips
     {
-        public AudioClips musicBg;
+        public AudioClip musicBg;
         public AudioClip buttonClick;
         public AudioClip buttonControl;
         public AudioClip moveSlide;
@@ -95,13 +95,9 @@ public class SoundManager : Singleton<SoundManager>
     public void PlayRotate()
     {
         PlaySound(clips.rotate);
-        PlaySound(clips.rotate);
-        PlaySound(clips.rotate);
     }
     public void PlayDropDown()
     {
-        PlaySound(clips.dropDown);
-        PlaySound(clips.dropDown);
         PlaySound(clips.dropDown);
 
     }

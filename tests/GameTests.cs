@@ -130,6 +130,7 @@ public class GameTests
 		Scene.Do("wait 2");
 		Assert.Equal("2", GameManager.Instance.textLevel.text);
 		Assert.Equal("101", GameManager.Instance.textScore.text);
+		Assert.Equal(2, output.ToString().Split("sound clearRow").Length);
 	}
 
 	[Fact]
@@ -143,6 +144,26 @@ public class GameTests
 		Assert.Null(Scene.Board());
 		Scene.Do("click UIManager.Play");
 		Assert.DoesNotContain(Scene.Board()[19], char.IsDigit);
+	}
+
+	[Fact]
+	public void TheShapeShowsWhereItFallsEachSoundPlaysOnceAndARestartLeavesOnlyTheNewShape()
+	{
+		Scene.Do("click UIManager.Play");
+		Scene.Do("wait 2");
+		var main = (TetrisMain)typeof(GameManager).GetField("main", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameManager.Instance);
+		var board = Scene.Board();
+		for (int i = 0; i < 4; i++)
+		{
+			Assert.NotEqual('.', board[main.GetCurrentShape().GetPosX(i)][main.GetCurrentShape().GetPosY(i)]);
+		}
+		// One rotate and one drop, each heard once.
+		Scene.Do("key UpArrow 0.1");
+		Scene.Do("hold Down 0.1");
+		Assert.Equal(2, output.ToString().Split("sound rotate").Length);
+		Assert.Equal(2, output.ToString().Split("sound dropDown").Length);
+		Scene.Do("click UIManager.Play");
+		Assert.Equal(4, Scene.Board().Sum(row => row.Count(c => c != '.')));
 	}
 
 	[Fact]
