@@ -102,7 +102,7 @@ public class GameServicesController : MonoBehaviour {
 	public void SubmitScoreToLeaderboard(string _leaderBoardId, int _hiScore) {
 		UM_GameServiceManager.ActionScoreSubmitted -= HandleActionScoreSubmitted;
 		UM_GameServiceManager.ActionScoreSubmitted += HandleActionScoreSubmitted;
-		UM_GameServiceManager.Instance.SubmitScore(_leaderBoardId, (long) _hiScore);
+		UM_GameServiceManager.Instance.SubmitScore(_leaderBoardId, _hiScore);
 	}
 
 	void HandleActionScoreSubmitted (UM_LeaderboardResult res) {
@@ -132,7 +132,7 @@ public class GameServicesController : MonoBehaviour {
 	public void SubmitScoreToLeaderboard(int _hiScore) {
 		UM_GameServiceManager.ActionScoreSubmitted -= HandleActionScoreSubmitted;
 		UM_GameServiceManager.ActionScoreSubmitted += HandleActionScoreSubmitted;
-		UM_GameServiceManager.Instance.SubmitScore(leaderBoardId, (long) _hiScore);
+		UM_GameServiceManager.Instance.SubmitScore(leaderBoardId, _hiScore);
 	}
 
 
